@@ -1,0 +1,201 @@
+using System;
+
+namespace Metroclass
+{
+    public class DateTimeHelper
+    {
+        /// <summary>
+        /// Values outside the Days range fall back to "Monday".
+        /// </summary>
+        public static string GetDayString(int day)
+        {
+            switch (day) {
+            case (int)(Days.Monday):
+                return "Monday";
+            case (int)(Days.Tuesday):
+                return "Tuesday";
+            case (int)(Days.Wednesday):
+                return "Wednesday";
+            case (int)(Days.Thursday):
+                return "Thursday";
+            case (int)(Days.Friday):
+                return "Friday";
+            case (int)(Days.Saturday):
+                return "Saturday";
+            case (int)(Days.Sunday):
+                return "Sunday";
+            default:
+                return "Monday";
+            }
+        }
+
+        public static string GetDayString(Days day)
+        {
+            switch (day) {
+            case Days.Monday:
+                return "Monday";
+            case Days.Tuesday:
+                return "Tuesday";
+            case Days.Wednesday:
+                return "Wednesday";
+            case Days.Thursday:
+                return "Thursday";
+            case Days.Friday:
+                return "Friday";
+            case Days.Saturday:
+                return "Saturday";
+            case Days.Sunday:
+                return "Sunday";
+            default:
+                return "Monday";
+            }
+        }
+
+        /// <summary>
+        /// Every DayOfWeek value is matched, so the default Days value returned on a miss is never
+        /// reached.
+        /// </summary>
+        public static Days GetDay(DateTime dt)
+        {
+            var _currentday = new Days();
+            switch (dt.DayOfWeek) {
+            case DayOfWeek.Monday:
+                _currentday = Days.Monday;
+                break;
+            case DayOfWeek.Tuesday:
+                _currentday = Days.Tuesday;
+                break;
+            case DayOfWeek.Wednesday:
+                _currentday = Days.Wednesday;
+                break;
+            case DayOfWeek.Thursday:
+                _currentday = Days.Thursday;
+                break;
+            case DayOfWeek.Friday:
+                _currentday = Days.Friday;
+                break;
+            case DayOfWeek.Saturday:
+                _currentday = Days.Saturday;
+                break;
+            case DayOfWeek.Sunday:
+                _currentday = Days.Sunday;
+                break;
+            }
+            return _currentday;
+        }
+
+        public static int GetTodayofWeek()
+        {
+            var curday = new Days();
+            var dt = DateTime.Now;
+            switch (dt.DayOfWeek) {
+            case DayOfWeek.Monday:
+                curday = Days.Monday;
+                break;
+            case DayOfWeek.Tuesday:
+                curday = Days.Tuesday;
+                break;
+            case DayOfWeek.Wednesday:
+                curday = Days.Wednesday;
+                break;
+            case DayOfWeek.Thursday:
+                curday = Days.Thursday;
+                break;
+            case DayOfWeek.Friday:
+                curday = Days.Friday;
+                break;
+            case DayOfWeek.Saturday:
+                curday = Days.Saturday;
+                break;
+            case DayOfWeek.Sunday:
+                curday = Days.Sunday;
+                break;
+            }
+            return (int)curday;
+        }
+
+        /// <summary>
+        /// Counts whole calendar weeks touched by the range, each week running Monday to Sunday.
+        /// Example: a Wednesday start and a Friday end nine days later widen to a Monday and the
+        /// second Sunday, 14 days, so 2 weeks. Any exception from the date arithmetic yields 0.
+        /// </summary>
+        public static int GetWeeksCount(DateTime start, DateTime end)
+        {
+            int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
+            try {
+                // Moves start back to the Monday of its week. DayOfWeek counts Sunday as 0, so a
+                // Sunday start moves forward one day to the next Monday.
+                var date1 = start.AddDays(1 - Convert.ToInt32(start.DayOfWeek.ToString("d")));
+                // Moves end forward to the Sunday of its week. A Sunday end (0) moves seven days
+                // ahead, which adds a whole extra week.
+                var date2 = end.AddDays(7 - Convert.ToInt32(end.DayOfWeek.ToString("d")));
+                // The +1 makes both end days count, so Monday to Sunday gives 7 days and one week.
+                int day = (int)(date2.Date - date1.Date).TotalDays + 1;
+                int wc = day / 7;
+                return wc;
+            }
+            catch (Exception ex) {
+                return 0;
+            }
+        }
+
+        /// <summary>
+        /// One-based number of the week that end falls in, counted from the week of start. Example:
+        /// a Wednesday start (3) and a Monday end five days later give (5 + 3) / 7 + 1 = 2.
+        /// </summary>
+        public static int GetWeekNum(DateTime start, DateTime end)
+        {
+            int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
+            int wn;
+            try {
+                // Convert.ToInt32 rounds the fractional day count to the nearest whole day rather
+                // than dropping the fraction.
+                int day = Convert.ToInt32((end - start).TotalDays);
+                // Adding start's weekday offset aligns the count to the Sunday-based week that
+                // start falls in.
+                day += Convert.ToInt32(start.DayOfWeek);
+                int wc = day / 7 + 1;
+                int _cday = Convert.ToInt32(end.DayOfWeek);
+                wn = wc;
+            }
+            catch (Exception ex) {
+                wn = 0;
+            }
+            return wn;
+        }
+
+        /// <summary>
+        /// Weeks of the term left after the week holding day; this is negative once day falls past
+        /// end.
+        /// </summary>
+        public static int GetRemainWeeksCount(DateTime day, DateTime start, DateTime end)
+        {
+            int totalweek = GetWeeksCount(start, end);
+            int curweek = GetWeekNum(start, day);
+            int remainweek = totalweek - curweek;
+            return remainweek;
+        }
+
+        /// <summary>
+        /// Only the time of day is compared, so the dates are ignored, and the result is the
+        /// absolute difference in whole minutes whatever the argument order.
+        /// </summary>
+        public static int GetDurationinMin(DateTime dt1, DateTime dt2)
+        {
+            TimeSpan tspan1, tspan2;
+            tspan1 = new TimeSpan(dt2.TimeOfDay.Ticks);
+            tspan2 = new TimeSpan(dt1.TimeOfDay.Ticks);
+            var final = tspan2.Subtract(tspan1).Duration();
+            return (int)(final.TotalMinutes);
+        }
+
+        public static int GetDurationinMin(TimeSpan dt1, TimeSpan dt2)
+        {
+            TimeSpan tspan1, tspan2;
+            tspan1 = new TimeSpan(dt2.Ticks);
+            tspan2 = new TimeSpan(dt1.Ticks);
+            var final = tspan2.Subtract(tspan1).Duration();
+            return (int)(final.TotalMinutes);
+        }
+    }
+}

@@ -3,8 +3,6 @@ using System.Windows.Controls;
 using System.Windows;
 using Metroclass.Res;
 using Telerik.Windows.Controls;
-using System.Windows.Controls.Primitives;
-using Telerik.Windows.Controls.Input;
 using Microsoft.Phone.Controls;
 
 namespace Metroclass

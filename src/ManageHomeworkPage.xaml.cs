@@ -1,10 +1,7 @@
 using System.Windows;
 using System.Windows.Controls;
-using System.Windows.Ink;
-using System.Windows.Media.Animation;
 using Microsoft.Phone.Controls;
 using Telerik.Windows.Controls;
-using Telerik.Windows.Data;
 using GalaSoft.MvvmLight.Messaging;
 using System.Collections.ObjectModel;
 

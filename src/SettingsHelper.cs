@@ -43,14 +43,14 @@ namespace Metroclass
             class_1.StartTime = DateTime.Parse("10:00");
             class_1.Name = "Sample";
             class_1.EndTime = DateTime.Parse("11:40");
-            class_1.Day = (int)Days.Mon;
+            class_1.Day = (int)Days.Monday;
             class_1.Location = "Baskerville";
             class_1.Teacher = "Sherlock Holmes";
             class_1.Save();
             class_2.StartTime = DateTime.Parse("17:10");
             class_2.Name = "Sample";
             class_2.EndTime = DateTime.Parse("18:00");
-            class_2.Day = (int)Days.Tue;
+            class_2.Day = (int)Days.Tuesday;
             class_2.Location = "Boston";
             class_2.Teacher = "Peter Bishop";
             class_2.Save();

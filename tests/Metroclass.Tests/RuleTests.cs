@@ -1,13 +1,16 @@
 using System;
 using System.Globalization;
 using System.Linq;
+using System.Reflection;
 using System.Text.RegularExpressions;
 using System.Threading;
 using System.Windows.Data;
 using System.Windows.Media;
+using System.Xml.Linq;
 using GalaSoft.MvvmLight.Command;
 using Metroclass.Model;
 using Metroclass.Res;
+using Metroclass.ViewModel;
 using Microsoft.Phone.Shell;
 using Xunit;
 
@@ -258,6 +261,37 @@ namespace Metroclass.Tests
             ShellTile.ActiveTiles.Last().Delete();
             Assert.False(SettingsHelper.GetSecondaryTileSetting());
             Assert.False(SettingsHelper.GetValueOrDefault("PinNextClassTile", true));
+        }
+
+        /// <summary>
+        /// On the phone a binding to a missing property shows nothing: every path in the views must
+        /// name a property of the page's view model, of LocalizedStrings, or in list templates of the
+        /// item (Course or Homework), and every converter must be an App resource.
+        /// </summary>
+        [Fact]
+        public void ViewsBindOnlyRealProperties()
+        {
+            const BindingFlags members = BindingFlags.Public | BindingFlags.Instance | BindingFlags.Static;
+            var assembly = typeof(App).Assembly;
+            foreach (var name in assembly.GetManifestResourceNames().Where(n => n.EndsWith(".xaml")))
+            {
+                var root = XDocument.Load(assembly.GetManifestResourceStream(name)).Root;
+                var model = Regex.Match((string)root.Attribute("DataContext") ?? "", @"\{Binding (\w+), Source=\{StaticResource Locator\}\}").Groups[1].Value;
+                var pageModel = model == "" ? null : typeof(ViewModelLocator).GetProperty(model).PropertyType;
+                foreach (var attribute in root.DescendantsAndSelf().Attributes().Where(a => a.Value.StartsWith("{Binding")))
+                {
+                    var path = Regex.Match(attribute.Value, @"^\{Binding (Path=)?([\w.]+)").Groups[2].Value;
+                    var inTemplate = attribute.Parent.Ancestors().Any(e => e.Name.LocalName == "DataTemplate");
+                    var sources = attribute.Value.Contains("StaticResource LocalizedStrings") ? new[] { typeof(LocalizedStrings) }
+                        : attribute.Value.Contains("StaticResource Locator") ? new[] { typeof(ViewModelLocator) }
+                        : inTemplate ? new[] { typeof(Course), typeof(Homework) }
+                        : new[] { pageModel };
+                    Assert.True(sources.Any(source => path.Split('.').All(part => (source = source.GetProperty(part, members)?.PropertyType) != null)),
+                        name + ": " + attribute.Value);
+                    foreach (Match converter in Regex.Matches(attribute.Value, @"Converter=\{StaticResource (\w+)\}"))
+                        Assert.True(App.Current.Resources.ContainsKey(converter.Groups[1].Value), name + ": " + attribute.Value);
+                }
+            }
         }
     }
 }

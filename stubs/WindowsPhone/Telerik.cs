@@ -126,7 +126,8 @@ namespace Telerik.Windows.Controls
     }
 
     /// <summary>
-    /// Keeps a pivot on its item while started.
+    /// Blocks a pivot's swipe while started; the swipe is the phone's rendering, so the stand-in only
+    /// holds the pivot it blocks.
     /// </summary>
     public class PivotBlocker
     {

@@ -18,6 +18,21 @@ namespace Metroclass.Tests
     }
 
     /// <summary>
+    /// A test whose classes lie from before minutes before now to after minutes after it: the app compares only the
+    /// time of day on today's weekday, so those times must fall within today. Xunit reads Skip when it finds the
+    /// test, so one more minute after now covers the wait until the test has run.
+    /// </summary>
+    public sealed class TodayFactAttribute : FactAttribute
+    {
+        public TodayFactAttribute(double before, double after)
+        {
+            var now = DateTime.Now;
+            if (now.AddMinutes(-before).Date != now.Date || now.AddMinutes(after + 1).Date != now.Date)
+                Skip = string.Format("Too close to midnight: its classes, from {0} min before now to {1} min after, would not fall within today", before, after);
+        }
+    }
+
+    /// <summary>
     /// Each test starts the one app of the process through the phone stand-in, from an empty database,
     /// empty settings and no secondary tile, and closes it at the end.
     /// </summary>

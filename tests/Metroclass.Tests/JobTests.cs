@@ -67,7 +67,7 @@ namespace Metroclass.Tests
             Assert.IsType<MainPage>(Page);
         }
 
-        [Fact]
+        [TodayFact(10.5, 30)]
         public void Job03_OverviewShowsWeekAndClasses()
         {
             var start = DateTime.Today.AddDays(-14);
@@ -108,7 +108,7 @@ namespace Metroclass.Tests
             Assert.Equal(new[] { "Due", "Done" }, vm.TodayHomework.Select(h => h.Course));
         }
 
-        [Fact]
+        [TodayFact(5, 5)]
         public void Job05_MainAppBarOpensPages()
         {
             var vm = Locator.MainVM;
@@ -323,7 +323,7 @@ namespace Metroclass.Tests
             Assert.False(App.editmode);
         }
 
-        [Fact]
+        [TodayFact(0, 30)]
         public void Job14_SettingsStoreTilesRateFeedbackAndReset()
         {
             SettingsHelper.AddOrUpdateValue("MaxClassesNum", 7);

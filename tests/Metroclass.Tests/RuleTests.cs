@@ -37,7 +37,7 @@ namespace Metroclass.Tests
             Assert.Equal(90, DateTimeHelper.GetDurationinMin(new DateTime(2012, 1, 1, 10, 0, 0), new DateTime(2013, 5, 5, 11, 30, 0)));
         }
 
-        [Fact]
+        [TodayFact(5, 5)]
         public void OverviewOutOfTermAndInTheLastWeek()
         {
             SettingsHelper.AddOrUpdateValue("TermStart", DateTime.Today.AddDays(1));
@@ -58,7 +58,7 @@ namespace Metroclass.Tests
             Assert.Equal("Maths", vm.CurrentClass);
         }
 
-        [Fact]
+        [TodayFact(30, 40)]
         public void TodayClassesDuringBetweenAndBeforeClasses()
         {
             AddCourse("Done", Today, -30, -20);
@@ -249,7 +249,7 @@ namespace Metroclass.Tests
             Assert.Null(convert("boolToEmptySolidBrushConverter", true));
         }
 
-        [Fact]
+        [TodayFact(0, 30)]
         public void PinSettingIsClearedOnceTheTileIsGone()
         {
             AddCourse("Lab", Today, 30, 40);

@@ -23,11 +23,11 @@ namespace Metroclass
                 var title = "metroclass";
                 if (tile != null)
                 {
-                    // Counts homework not completed and due today or later, with today's midnight
-                    // converted to UTC to match the stored due-date index.
+                    // Counts homework not completed and due today or later; the due-date index
+                    // holds the local date as picked, so it is compared with today's local midnight.
                     var homeworks =
                         from h in SterlingService.Current.Database.Query<Homework, DateTime, int>("Homework_DueDate")
-                        where (h.Index >= DateTime.Today.ToUniversalTime()) && (h.LazyValue.Value.IsCompleted == false)
+                        where (h.Index >= DateTime.Today) && (h.LazyValue.Value.IsCompleted == false)
                         orderby h.LazyValue.Value.IsCompleted
                         select h.LazyValue.Value;
 

@@ -41,8 +41,7 @@ namespace Metroclass
                 Header = DateTimeHelper.GetDayString(App.PublicCourse.Day);
                 Course = App.PublicCourse.Name;
                 Location = App.PublicCourse.Location;
-                // Only the time of day matters for later clash checks against classes saved the
-                // same way; the date part is still compared as stored.
+                // Only the time of day matters for later clash checks; the date part is ignored.
                 StartTime = App.PublicCourse.StartTime;
                 EndTime = App.PublicCourse.EndTime;
                 Notes = App.PublicCourse.Notes;
@@ -69,7 +68,7 @@ namespace Metroclass
 
         /// <summary>
         /// Bound to SaveCMD. Checks a name is given and the start is before the end, then rejects a
-        /// class that shares an exact start or end time with another on the same day.
+        /// class whose start or end time of day is under a minute from another's on the same day.
         /// </summary>
         public void Save()
         {
@@ -96,11 +95,11 @@ namespace Metroclass
                     NewCourse.Day = App.selday;
                     NewCourse.Teacher = _teacher;
 
-                    // Only an identical StartTime counts as a clash; overlapping classes with
-                    // different start and end times are still accepted.
+                    // Only the same start time of day counts as a clash, whatever the date;
+                    // overlapping classes with different start and end times are still accepted.
                     var Courses =
                    from c in SterlingService.Current.Database.Query<Course, int>()
-                   where (c.LazyValue.Value.Day == App.selday) && (c.LazyValue.Value.StartTime == _starttime)
+                   where (c.LazyValue.Value.Day == App.selday) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.StartTime, _starttime) == 0)
                    orderby c.LazyValue.Value.StartTime
                    select c;
 
@@ -114,11 +113,11 @@ namespace Metroclass
                         return;
                     }
 
-                    // Same rule for end times; a class may not end exactly when another on that
-                    // day ends.
+                    // Same rule for end times; a class may not end at the time of day another on
+                    // that day ends.
                     var Courses3 =
                    from c in SterlingService.Current.Database.Query<Course, int>()
-                   where (c.LazyValue.Value.Day == App.selday) && (c.LazyValue.Value.EndTime == _endtime)
+                   where (c.LazyValue.Value.Day == App.selday) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.EndTime, _endtime) == 0)
                    orderby c.LazyValue.Value.StartTime
                    select c;
 
@@ -145,7 +144,7 @@ namespace Metroclass
 
                     var Courses =
                     from c in SterlingService.Current.Database.Query<Course, int>()
-                    where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (c.LazyValue.Value.StartTime == _starttime)
+                    where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.StartTime, _starttime) == 0)
                     orderby c.LazyValue.Value.StartTime
                     select c;
 
@@ -166,7 +165,7 @@ namespace Metroclass
 
                     var Courses3 =
                     from c in SterlingService.Current.Database.Query<Course, int>()
-                    where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (c.LazyValue.Value.EndTime == _endtime)
+                    where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.EndTime, _endtime) == 0)
                     orderby c.LazyValue.Value.StartTime
                     select c;
 

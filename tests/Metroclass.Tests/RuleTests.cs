@@ -114,6 +114,8 @@ namespace Metroclass.Tests
             refused("Art", time, time, Lang.ClassTimeError);
             refused("Art", taken.StartTime, At(200), string.Format(Lang.ClassExisted, taken.StartTime.ToString("t")));
             refused("Art", At(0), taken.EndTime, string.Format(Lang.ClassExistedEnd, taken.EndTime.ToString("t")));
+            var dayBefore = taken.StartTime.AddDays(-1).AddSeconds(1);
+            refused("Art", dayBefore, dayBefore.AddMinutes(30), string.Format(Lang.ClassExisted, dayBefore.ToString("t")));
 
             var other = AddCourse("Art", 0, 0, 30);
             App.editmode = true;

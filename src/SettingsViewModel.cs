@@ -38,17 +38,21 @@ namespace Metroclass
         }
 
         /// <summary>
-        /// Edits made on this page reach App.Settings only here. The tile count is refreshed after
-        /// all values are stored, including ShowHomeworkCount.
+        /// Edits made on this page reach App.Settings only here, and not once ResetAll has cleared
+        /// the store, so its defaults stay. The tile count is refreshed after all values are stored,
+        /// including ShowHomeworkCount.
         /// </summary>
         private void Unloaded()
         {
-            SettingsHelper.AddOrUpdateValue("Language", _languagesetting);
-            SettingsHelper.AddOrUpdateValue("TermStart", _termstartsetting);
-            SettingsHelper.AddOrUpdateValue("TermEnd", _termendsetting);
-            SettingsHelper.AddOrUpdateValue("MaxClassesNum", _maxclassesnumsetting);
-            SettingsHelper.AddOrUpdateValue("PinNextClassTile", _pinnextclasstilesetting);
-            SettingsHelper.AddOrUpdateValue("ShowHomeworkCount", _showhomeworkcountsetting);
+            if (SettingsHelper.CheckInitialized())
+            {
+                SettingsHelper.AddOrUpdateValue("Language", _languagesetting);
+                SettingsHelper.AddOrUpdateValue("TermStart", _termstartsetting);
+                SettingsHelper.AddOrUpdateValue("TermEnd", _termendsetting);
+                SettingsHelper.AddOrUpdateValue("MaxClassesNum", _maxclassesnumsetting);
+                SettingsHelper.AddOrUpdateValue("PinNextClassTile", _pinnextclasstilesetting);
+                SettingsHelper.AddOrUpdateValue("ShowHomeworkCount", _showhomeworkcountsetting);
+            }
             TileHelper.UpdateTileCount();
         }
 

@@ -326,6 +326,7 @@ namespace Metroclass.Tests
         [TodayFact(0, 30)]
         public void Job14_SettingsStoreTilesRateFeedbackAndReset()
         {
+            SettingsHelper.InitializeConfig();
             SettingsHelper.AddOrUpdateValue("MaxClassesNum", 7);
             AddCourse("Lab", Today, 30, 40);
             var vm = Locator.SettingsVM;
@@ -351,9 +352,9 @@ namespace Metroclass.Tests
             Assert.Contains("[Marketplace]", Output.ToString());
             Assert.Contains("[E-mail] to feedback@app.example: " + Lang.FeedbackMailTitle + "Metroclass", Output.ToString());
 
-            SettingsHelper.InitializeConfig();
             Answer("ok");
             vm.ResetAllCMD.Execute(null);
+            vm.UnloadCMD.Execute(null);
             Assert.Empty(Db.Query<Course, int>());
             Assert.False(SettingsHelper.CheckInitialized());
             Assert.False(App.Settings.Contains("Language"));

@@ -74,7 +74,7 @@ namespace Metroclass
                 var nextclass =
                     from r in SterlingService.Current.Database.Query<Course, int, int>("Course_Day")
                     where (r.Index == DateTimeHelper.GetTodayofWeek()) && (r.LazyValue.Value.StartTime.TimeOfDay > DateTime.Now.TimeOfDay)
-                    orderby r.LazyValue.Value.StartTime
+                    orderby r.LazyValue.Value.StartTime.TimeOfDay
                     select r.LazyValue.Value;
 
                 // With no class left today the tile is left as it was, neither created nor

@@ -19,7 +19,7 @@ namespace Metroclass.Model
         {
             var result = SterlingService.Current.Database.Query<Course, Int32, Int32>("Course_Day")
                 .Where(c => c.Index == ((int)day))
-                .OrderBy(c => c.LazyValue.Value.StartTime)
+                .OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay)
                 .Select(c => c.LazyValue.Value);
             this.Classes = new ObservableCollection<Course>();
             foreach (var classes in result)

@@ -12,9 +12,9 @@ namespace Metroclass.Model
     {
         public TodayClassesData()
         {
-            // Ordered by StartTime so AllClasses indices follow the day's sequence; the Remain
-            // arithmetic below depends on that order.
-            var alltodayClasses = SterlingService.Current.Database.Query<Course, int>().Where(c => c.LazyValue.Value.Day == DateTimeHelper.GetTodayofWeek()).OrderBy(c => c.LazyValue.Value.StartTime).Select(c => c.LazyValue.Value);
+            // Ordered by start time of day so AllClasses indices follow the day's sequence; the
+            // Remain arithmetic below depends on that order.
+            var alltodayClasses = SterlingService.Current.Database.Query<Course, int>().Where(c => c.LazyValue.Value.Day == DateTimeHelper.GetTodayofWeek()).OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay).Select(c => c.LazyValue.Value);
 
             AllClasses = new ObservableCollection<Course>();
             foreach (var itm in alltodayClasses)
@@ -32,7 +32,7 @@ namespace Metroclass.Model
             // ends; with overlapping classes the earliest start wins.
             var query = SterlingService.Current.Database.Query<Course, int>().Where(c => c.LazyValue.Value.Day == DateTimeHelper.GetTodayofWeek()
                 && c.LazyValue.Value.StartTime.TimeOfDay <= DateTime.Now.TimeOfDay
-                && c.LazyValue.Value.EndTime.TimeOfDay >= DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime);
+                && c.LazyValue.Value.EndTime.TimeOfDay >= DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay);
 
             if (query.Count() > 0)
             {
@@ -48,7 +48,7 @@ namespace Metroclass.Model
             if (AllClasses.Count > 0)
             {
             var querynext = SterlingService.Current.Database.Query<Course, int>().Where(c => c.LazyValue.Value.Day == DateTimeHelper.GetTodayofWeek()
-                && c.LazyValue.Value.StartTime.TimeOfDay > DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime);
+                && c.LazyValue.Value.StartTime.TimeOfDay > DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay);
                 if (querynext.Count() > 0)
                 {
                         Next = querynext.First().LazyValue.Value;
@@ -65,7 +65,7 @@ namespace Metroclass.Model
             // Between classes: the last class already ended marks the point after which classes
             // remain.
             var queryremain = SterlingService.Current.Database.Query<Course, int>().Where(c => c.LazyValue.Value.Day == DateTimeHelper.GetTodayofWeek()
-                && c.LazyValue.Value.EndTime.TimeOfDay < DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime);
+                && c.LazyValue.Value.EndTime.TimeOfDay < DateTime.Now.TimeOfDay).OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay);
 
                     if (queryremain.Count() > 0)
                     {

@@ -92,7 +92,7 @@ namespace Metroclass.Tests
             Assert.Equal("1 classes left", vm.RemainClasses);
         }
 
-        [Fact]
+        [TodayFact(70, 70)]
         public void Job04_TodaysListsAreOrdered()
         {
             AddCourse("Late", Today, 60, 70);
@@ -329,6 +329,7 @@ namespace Metroclass.Tests
             SettingsHelper.InitializeConfig();
             SettingsHelper.AddOrUpdateValue("MaxClassesNum", 7);
             AddCourse("Lab", Today, 30, 40);
+            AddCourse("Art", Today, 35 - 24 * 60, 40 - 24 * 60);
             var vm = Locator.SettingsVM;
             NavigationService.Navigate("SettingsPage");
             vm.LoadCMD.Execute(null);

@@ -80,7 +80,8 @@ namespace Metroclass.Tests
 
             Db.Purge();
             AddCourse("First", Today, 10, 20);
-            AddCourse("Second", Today, 30, 40);
+            // Entered a day earlier: only its time of day puts it after First.
+            AddCourse("Second", Today, 30 - 24 * 60, 40 - 24 * 60);
             var before = new TodayClassesData();
             Assert.Null(before.Current);
             Assert.Equal("First", before.Next.Name);

@@ -75,17 +75,21 @@ namespace Metroclass
             }
         }
 
-        public event PropertyChangedEventHandler PropertyChanged;
+        /// <summary>
+        /// The base class's event, which the setters raise through OnPropertyChanged.
+        /// </summary>
+        public new event PropertyChangedEventHandler PropertyChanged
+        {
+            add { base.PropertyChanged += value; }
+            remove { base.PropertyChanged -= value; }
+        }
 
         /// <summary>
-        /// Kept separate from the base class's OnPropertyChanged, which the setters call; this
-        /// handler only raises the PropertyChanged event declared here.
+        /// Raises the same PropertyChanged event as the base class's OnPropertyChanged.
         /// </summary>
         private void NotifyPropertyChange(string propertyName)
         {
-            if (PropertyChanged != null) {
-                PropertyChanged(this, new PropertyChangedEventArgs(propertyName));
-            }
+            OnPropertyChanged(propertyName);
         }
 
         /// <summary>

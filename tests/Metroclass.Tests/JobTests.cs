@@ -1,6 +1,7 @@
 using System;
 using System.Collections;
 using System.Collections.ObjectModel;
+using System.ComponentModel;
 using System.Linq;
 using System.Windows.Controls;
 using BindableApplicationBar;
@@ -277,6 +278,8 @@ namespace Metroclass.Tests
         public void Job12_HomeworkDetailsMarksDoneAndNotDone()
         {
             var homework = AddHomework("Essay", DateTime.Today.AddDays(2));
+            var changed = new System.Collections.Generic.List<string>();
+            ((INotifyPropertyChanged)homework).PropertyChanged += (sender, e) => changed.Add(e.PropertyName);
             NavigationService.Navigate("HomeworkDetailsPage");
             App.PublicHomework = homework;
             var vm = Locator.HomeworkDetailsVM;
@@ -286,6 +289,7 @@ namespace Metroclass.Tests
             Assert.Equal(Lang.ButtonContentCompleted, vm.ButtonContent);
             vm.MarkCMD.Execute(null);
             Assert.True(Db.Query<Homework, bool, int>("Homework_IsCompleted").Single().Index);
+            Assert.Contains("IsCompleted", changed);
             Assert.IsType<FirstRunPage>(Page);
 
             NavigationService.Navigate("HomeworkDetailsPage");

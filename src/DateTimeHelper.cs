@@ -123,12 +123,11 @@ namespace Metroclass
         {
             int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
             try {
-                // Moves start back to the Monday of its week. DayOfWeek counts Sunday as 0, so a
-                // Sunday start moves forward one day to the next Monday.
-                var date1 = start.AddDays(1 - Convert.ToInt32(start.DayOfWeek.ToString("d")));
-                // Moves end forward to the Sunday of its week. A Sunday end (0) moves seven days
-                // ahead, which adds a whole extra week.
-                var date2 = end.AddDays(7 - Convert.ToInt32(end.DayOfWeek.ToString("d")));
+                // Moves start back to the Monday of its week. Days counts Monday as 0, so a
+                // Sunday start moves back six days.
+                var date1 = start.AddDays(-(int)GetDay(start));
+                // Moves end forward to the Sunday of its week. A Sunday end (6) stays where it is.
+                var date2 = end.AddDays(6 - (int)GetDay(end));
                 // The +1 makes both end days count, so Monday to Sunday gives 7 days and one week.
                 int day = (int)(date2.Date - date1.Date).TotalDays + 1;
                 int wc = day / 7;
@@ -141,19 +140,18 @@ namespace Metroclass
 
         /// <summary>
         /// One-based number of the week that end falls in, counted from the week of start. Example:
-        /// a Wednesday start (3) and a Monday end five days later give (5 + 3) / 7 + 1 = 2.
+        /// a Wednesday start (2) and a Monday end five days later give (5 + 2) / 7 + 1 = 2.
         /// </summary>
         public static int GetWeekNum(DateTime start, DateTime end)
         {
             int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
             int wn;
             try {
-                // Convert.ToInt32 rounds the fractional day count to the nearest whole day rather
-                // than dropping the fraction.
-                int day = Convert.ToInt32((end - start).TotalDays);
-                // Adding start's weekday offset aligns the count to the Sunday-based week that
+                // Whole days between the two dates; the times of day are left out.
+                int day = Convert.ToInt32((end.Date - start.Date).TotalDays);
+                // Adding start's weekday offset aligns the count to the Monday-based week that
                 // start falls in.
-                day += Convert.ToInt32(start.DayOfWeek);
+                day += (int)GetDay(start);
                 int wc = day / 7 + 1;
                 int _cday = Convert.ToInt32(end.DayOfWeek);
                 wn = wc;

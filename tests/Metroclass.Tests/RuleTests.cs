@@ -32,6 +32,12 @@ namespace Metroclass.Tests
             Assert.Equal(2, DateTimeHelper.GetWeeksCount(Wednesday, Wednesday.AddDays(9)));
             Assert.Equal(1, DateTimeHelper.GetWeeksCount(Wednesday, Wednesday.AddDays(2)));
             Assert.Equal(0, DateTimeHelper.GetRemainWeeksCount(Wednesday.AddDays(5), Wednesday, Wednesday.AddDays(9)));
+            var monday = Wednesday.AddDays(-2);
+            var sunday = Wednesday.AddDays(4);
+            Assert.Equal(1, DateTimeHelper.GetWeekNum(Wednesday, sunday));
+            Assert.Equal(1, DateTimeHelper.GetWeekNum(monday, sunday.AddHours(13)));
+            Assert.Equal(2, DateTimeHelper.GetWeeksCount(sunday, Wednesday.AddDays(7)));
+            Assert.Equal(1, DateTimeHelper.GetWeeksCount(monday, sunday));
             Assert.Equal(25, DateTimeHelper.GetDurationinMin(new TimeSpan(10, 20, 0), new TimeSpan(10, 45, 0)));
             Assert.Equal(25, DateTimeHelper.GetDurationinMin(new TimeSpan(10, 45, 0), new TimeSpan(10, 20, 0)));
             Assert.Equal(90, DateTimeHelper.GetDurationinMin(new DateTime(2012, 1, 1, 10, 0, 0), new DateTime(2013, 5, 5, 11, 30, 0)));

@@ -133,28 +133,19 @@ namespace Metroclass
                 }
                 else
                 {
-                    // The shared course is changed before the clash checks, so a rejected edit
-                    // still leaves these new values on App.PublicCourse in memory.
-                    App.PublicCourse.Name = _course;
-                    App.PublicCourse.Location = _location;
-                    App.PublicCourse.StartTime = _starttime;
-                    App.PublicCourse.EndTime = _endtime;
-                    App.PublicCourse.Notes = _notes;
-                    App.PublicCourse.Teacher = _teacher;
-
                     var Courses =
                     from c in SterlingService.Current.Database.Query<Course, int>()
                     where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.StartTime, _starttime) == 0)
                     orderby c.LazyValue.Value.StartTime
                     select c;
 
-                    // Only the first match is compared, so when the course being edited sorts
-                    // first, a second course with the same start time is not reported.
+                    // Every match is compared, so a second course with the same start time is
+                    // reported even when the course being edited sorts first.
                     if (Courses.Count() > 0)
                     {
                         // A match with the same Id is the course being edited, which keeps its own
                         // start time without clashing with itself.
-                        if(Courses.First().LazyValue.Value.Id != App.PublicCourse.Id)
+                        if(Courses.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
                         {
                             MessageBox.Show(string.Format(Res.Lang.ClassExisted,
                                 _starttime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),
@@ -172,7 +163,7 @@ namespace Metroclass
                     if (Courses3.Count() > 0)
                     {
                         // As above, a course may keep its own end time.
-                        if (Courses3.First().LazyValue.Value.Id != App.PublicCourse.Id)
+                        if (Courses3.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
                         {
                             MessageBox.Show(string.Format(Res.Lang.ClassExistedEnd,
                                 _endtime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),
@@ -181,6 +172,14 @@ namespace Metroclass
                         }
                     }
 
+                    // The shared course is changed only once the clash checks pass, so a rejected
+                    // edit leaves App.PublicCourse as stored.
+                    App.PublicCourse.Name = _course;
+                    App.PublicCourse.Location = _location;
+                    App.PublicCourse.StartTime = _starttime;
+                    App.PublicCourse.EndTime = _endtime;
+                    App.PublicCourse.Notes = _notes;
+                    App.PublicCourse.Teacher = _teacher;
                     App.PublicCourse.Save();
                     NavigationService.GoBack();
                 }

@@ -523,6 +523,7 @@ namespace Metroclass.ViewModel
             // TodayClasses keeps whatever it last held.
             if (outofterm)
             {
+                currentdata = null;
                 CurrentClass = Lang.NoCurrentClass;
                 CurrentRemainTime = Lang.NoRemainClasses;
                 CurrentProgress = 0;

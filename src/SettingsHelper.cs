@@ -173,7 +173,7 @@ namespace Metroclass
             if (App.Settings.Contains(Key))
             {
                 // If the value has changed
-                if (App.Settings[Key] != value)
+                if (!Object.Equals(App.Settings[Key], value))
                 {
                     // Store the new value
                     App.Settings[Key] = value;

@@ -150,8 +150,7 @@ namespace Metroclass
         }
 
         /// <summary>
-        /// PinNextClassTileSetting is not read here, so it starts false on each visit whatever was
-        /// stored.
+        /// Each setting falls back to its SettingsHelper default when its key is absent.
         /// </summary>
         public void LoadData()
         {
@@ -159,6 +158,7 @@ namespace Metroclass
             TermStartSetting = SettingsHelper.GetValueOrDefault("TermStart", SettingsHelper.TermStartSettingDefault);
             TermEndSetting = SettingsHelper.GetValueOrDefault("TermEnd", SettingsHelper.TermEndSettingDefault);
             MaxClassesNumSetting = SettingsHelper.GetValueOrDefault("MaxClassesNum", SettingsHelper.MaxClassesNumSettingDefault);
+            PinNextClassTileSetting = SettingsHelper.GetValueOrDefault("PinNextClassTile", SettingsHelper.PinNextclassTileSettingDefault);
             ShowHomeworkCountSetting = SettingsHelper.GetValueOrDefault("ShowHomeworkCount", SettingsHelper.ShowHomworkCountSettingDefault);
         }
 

@@ -213,7 +213,7 @@ namespace Metroclass.Tests
             Assert.IsType<ManageClassesPage>(Page);
         }
 
-        [Fact]
+        [TodayFact(0, 30)]
         public void Job10_ManageClassesRemovesCheckedAndClearsDay()
         {
             var first = AddCourse("First", 0, 0, 10);
@@ -327,7 +327,7 @@ namespace Metroclass.Tests
             Assert.False(App.editmode);
         }
 
-        [TodayFact(0, 30)]
+        [TodayFact(0, 35)]
         public void Job14_SettingsStoreTilesRateFeedbackAndReset()
         {
             SettingsHelper.InitializeConfig();

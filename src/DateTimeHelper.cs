@@ -121,7 +121,6 @@ namespace Metroclass
         /// </summary>
         public static int GetWeeksCount(DateTime start, DateTime end)
         {
-            int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
             try {
                 // Moves start back to the Monday of its week. Days counts Monday as 0, so a
                 // Sunday start moves back six days.
@@ -130,10 +129,9 @@ namespace Metroclass
                 var date2 = end.AddDays(6 - (int)GetDay(end));
                 // The +1 makes both end days count, so Monday to Sunday gives 7 days and one week.
                 int day = (int)(date2.Date - date1.Date).TotalDays + 1;
-                int wc = day / 7;
-                return wc;
+                return day / 7;
             }
-            catch (Exception ex) {
+            catch (Exception) {
                 return 0;
             }
         }
@@ -144,7 +142,6 @@ namespace Metroclass
         /// </summary>
         public static int GetWeekNum(DateTime start, DateTime end)
         {
-            int cday = Convert.ToInt32(start.DayOfWeek.ToString("d"));
             int wn;
             try {
                 // Whole days between the two dates; the times of day are left out.
@@ -152,11 +149,9 @@ namespace Metroclass
                 // Adding start's weekday offset aligns the count to the Monday-based week that
                 // start falls in.
                 day += (int)GetDay(start);
-                int wc = day / 7 + 1;
-                int _cday = Convert.ToInt32(end.DayOfWeek);
-                wn = wc;
+                wn = day / 7 + 1;
             }
-            catch (Exception ex) {
+            catch (Exception) {
                 wn = 0;
             }
             return wn;
@@ -180,20 +175,12 @@ namespace Metroclass
         /// </summary>
         public static int GetDurationinMin(DateTime dt1, DateTime dt2)
         {
-            TimeSpan tspan1, tspan2;
-            tspan1 = new TimeSpan(dt2.TimeOfDay.Ticks);
-            tspan2 = new TimeSpan(dt1.TimeOfDay.Ticks);
-            var final = tspan2.Subtract(tspan1).Duration();
-            return (int)(final.TotalMinutes);
+            return (int)dt1.TimeOfDay.Subtract(dt2.TimeOfDay).Duration().TotalMinutes;
         }
 
         public static int GetDurationinMin(TimeSpan dt1, TimeSpan dt2)
         {
-            TimeSpan tspan1, tspan2;
-            tspan1 = new TimeSpan(dt2.Ticks);
-            tspan2 = new TimeSpan(dt1.Ticks);
-            var final = tspan2.Subtract(tspan1).Duration();
-            return (int)(final.TotalMinutes);
+            return (int)dt1.Subtract(dt2).Duration().TotalMinutes;
         }
     }
 }

@@ -32,8 +32,6 @@ namespace Metroclass
         /// </summary>
         public void Starting()
         {
-            var begin = DateTime.Now;
-
             if (DesignerProperties.IsInDesignTool) return;
             _engine.Activate();
             Database = _engine.SterlingDatabase.RegisterDatabase<MetroclassDB>(new IsolatedStorageDriver());
@@ -48,7 +46,6 @@ namespace Metroclass
         public void StartService(ApplicationServiceContext context)
         {
             if (DesignerProperties.IsInDesignTool) return;
-            var begin = DateTime.Now;
             _engine = new SterlingEngine();
             Current = this;
         }

@@ -33,12 +33,6 @@ namespace Metroclass
         {
             var class_1 = new Course();
             var class_2 = new Course();
-            var class_3 = new Course();
-            var class_4 = new Course();
-            var class_5 = new Course();
-            var class_6 = new Course();
-            var class_7 = new Course();
-            var class_8 = new Course();
             // Only the time of day is used here. DateTime.Parse("10:00") fills in today's date.
             class_1.StartTime = DateTime.Parse("10:00");
             class_1.Name = "Sample";

@@ -59,9 +59,6 @@ namespace Metroclass
                 EndTime = System.DateTime.Now.AddHours(1);
                 Notes = "";
                 Teacher = "";
-                ButtonContent = Res.Lang.ButtonSave;
-                // This second assignment wins, so a new class shows the add label rather than the
-                // save label.
                 ButtonContent = Res.Lang.ButtonAdd;
             }
         }

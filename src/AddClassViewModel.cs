@@ -69,9 +69,7 @@ namespace Metroclass
         /// </summary>
         public void Save()
         {
-            // Single bar evaluates both sides, which is harmless here since comparing null to ""
-            // does not throw.
-            if (_course == "" | _course == null)
+            if (_course == "" || _course == null)
             {
                 MessageBox.Show(Res.Lang.ClassNameError, Res.Lang.Error, MessageBoxButton.OK);
             }

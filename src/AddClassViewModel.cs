@@ -92,7 +92,7 @@ namespace Metroclass
 
                     // Only the same start time of day counts as a clash, whatever the date;
                     // overlapping classes with different start and end times are still accepted.
-                    var Courses =
+                    var SameStart =
                    from c in SterlingService.Current.Database.Query<Course, int>()
                    where (c.LazyValue.Value.Day == App.selday) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.StartTime, _starttime) == 0)
                    orderby c.LazyValue.Value.StartTime
@@ -100,7 +100,7 @@ namespace Metroclass
 
                     // Stops before saving, so nothing is written and the page stays open for the
                     // user to change the time.
-                    if (Courses.Count() > 0)
+                    if (SameStart.Count() > 0)
                     {
                         MessageBox.Show(string.Format(Res.Lang.ClassExisted,
                             _starttime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),
@@ -110,13 +110,13 @@ namespace Metroclass
 
                     // Same rule for end times; a class may not end at the time of day another on
                     // that day ends.
-                    var Courses3 =
+                    var SameEnd =
                    from c in SterlingService.Current.Database.Query<Course, int>()
                    where (c.LazyValue.Value.Day == App.selday) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.EndTime, _endtime) == 0)
                    orderby c.LazyValue.Value.StartTime
                    select c;
 
-                    if (Courses3.Count() > 0)
+                    if (SameEnd.Count() > 0)
                     {
                         MessageBox.Show(string.Format(Res.Lang.ClassExistedEnd,
                             _endtime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),
@@ -128,7 +128,7 @@ namespace Metroclass
                 }
                 else
                 {
-                    var Courses =
+                    var SameStart =
                     from c in SterlingService.Current.Database.Query<Course, int>()
                     where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.StartTime, _starttime) == 0)
                     orderby c.LazyValue.Value.StartTime
@@ -136,11 +136,11 @@ namespace Metroclass
 
                     // Every match is compared, so a second course with the same start time is
                     // reported even when the course being edited sorts first.
-                    if (Courses.Count() > 0)
+                    if (SameStart.Count() > 0)
                     {
                         // A match with the same Id is the course being edited, which keeps its own
                         // start time without clashing with itself.
-                        if(Courses.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
+                        if(SameStart.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
                         {
                             MessageBox.Show(string.Format(Res.Lang.ClassExisted,
                                 _starttime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),
@@ -149,16 +149,16 @@ namespace Metroclass
                         }
                     }
 
-                    var Courses3 =
+                    var SameEnd =
                     from c in SterlingService.Current.Database.Query<Course, int>()
                     where (c.LazyValue.Value.Day == App.PublicCourse.Day) && (DateTimeHelper.GetDurationinMin(c.LazyValue.Value.EndTime, _endtime) == 0)
                     orderby c.LazyValue.Value.StartTime
                     select c;
 
-                    if (Courses3.Count() > 0)
+                    if (SameEnd.Count() > 0)
                     {
                         // As above, a course may keep its own end time.
-                        if (Courses3.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
+                        if (SameEnd.Any(c => c.LazyValue.Value.Id != App.PublicCourse.Id))
                         {
                             MessageBox.Show(string.Format(Res.Lang.ClassExistedEnd,
                                 _endtime.ToString(Thread.CurrentThread.CurrentCulture.DateTimeFormat.ShortTimePattern)),

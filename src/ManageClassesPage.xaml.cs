@@ -45,11 +45,11 @@ namespace Metroclass
         private void RadDataBoundListBox_ItemCheckedStateChanged(object sender, ItemCheckedStateChangedEventArgs e)
         {
             var dblist = sender as RadDataBoundListBox;
-            System.Collections.ObjectModel.ObservableCollection<Course> _checkedItems = new ObservableCollection<Course>();
+            var checkedItems = new ObservableCollection<Course>();
             foreach (object checkedItem in dblist.CheckedItems) {
-                _checkedItems.Add(checkedItem as Course);
+                checkedItems.Add(checkedItem as Course);
             }
-            Messenger.Default.Send(_checkedItems, MessageToken.ListBoxEditAction);
+            Messenger.Default.Send(checkedItems, MessageToken.ListBoxEditAction);
         }
 
         private void RadDataBoundListBox_ItemTap(object sender, ListBoxItemTapEventArgs e)

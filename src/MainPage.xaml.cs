@@ -21,8 +21,8 @@ namespace Metroclass
         {
             // The cast yields null if the DataContext is not a Course, and that null is sent as
             // is.
-            Course classes = (e.Item as FrameworkElement).DataContext as Course;
-            Messenger.Default.Send<Course>(classes, MessageToken.ListBoxAction);
+            Course course = (e.Item as FrameworkElement).DataContext as Course;
+            Messenger.Default.Send<Course>(course, MessageToken.ListBoxAction);
         }
 
         private void DBLHomework_ItemTap(object sender, ListBoxItemTapEventArgs e)

@@ -22,9 +22,9 @@ namespace Metroclass.Model
                 .OrderBy(c => c.LazyValue.Value.StartTime.TimeOfDay)
                 .Select(c => c.LazyValue.Value);
             this.Classes = new ObservableCollection<Course>();
-            foreach (var classes in result)
+            foreach (var course in result)
             {
-                this.Classes.Add(classes);
+                this.Classes.Add(course);
             }
         }
 

@@ -26,7 +26,7 @@ namespace Metroclass.Model
             // counting AllClasses.
             Count = alltodayClasses.Count();
 
-#region Calcuate Current and Next Classes
+#region Calculate Current and Next Classes
 
             // A class is current when now falls within its start and end time, inclusive at both
             // ends; with overlapping classes the earliest start wins.

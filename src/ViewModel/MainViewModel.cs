@@ -41,11 +41,11 @@ namespace Metroclass.ViewModel
 
         #endregion
 
-        #region Properities
+        #region Properties
 
         private BindableApplicationBar.BindableApplicationBar _currentAppBar;
         /// <summary>
-        /// The <CurrentAppBar property name./>
+        /// Gets or sets the CurrentAppBar property.
         /// </summary>
         public BindableApplicationBar.BindableApplicationBar CurrentAppBar
         {
@@ -67,7 +67,7 @@ namespace Metroclass.ViewModel
 
         private int _selectedPanoramaIndex;
         /// <summary>
-        /// The <SelectedPanoramaIndex property name./>
+        /// Gets or sets the SelectedPanoramaIndex property.
         /// </summary>
         public int SelectedPanoramaIndex
         {
@@ -107,7 +107,7 @@ namespace Metroclass.ViewModel
 
         private string _currentClass = Lang.NoCurrentClass;
         /// <summary>
-        /// The <CurrentClass property name./>
+        /// Gets or sets the CurrentClass property.
         /// </summary>
         public string CurrentClass
         {
@@ -129,7 +129,7 @@ namespace Metroclass.ViewModel
 
         private string _currentRemainTime = "- -";
         /// <summary>
-        /// The <CurrentRemainTime property name./>
+        /// Gets or sets the CurrentRemainTime property.
         /// </summary>
         public string CurrentRemainTime
         {
@@ -155,7 +155,7 @@ namespace Metroclass.ViewModel
         /// </summary>
         private int _currentduration = 100;
         /// <summary>
-        /// The <CurrentDuration property name./>
+        /// Gets or sets the CurrentDuration property.
         /// </summary>
         public int CurrentDuration
         {
@@ -177,7 +177,7 @@ namespace Metroclass.ViewModel
 
         private int _currentProgress;
         /// <summary>
-        /// The <CurrentProgress property name./>
+        /// Gets or sets the CurrentProgress property.
         /// </summary>
         public int CurrentProgress
         {
@@ -199,7 +199,7 @@ namespace Metroclass.ViewModel
 
         private string _nextClass = Lang.NoNextClass;
         /// <summary>
-        /// The <NextClass property name./>
+        /// Gets or sets the NextClass property.
         /// </summary>
         public string NextClass
         {
@@ -221,7 +221,7 @@ namespace Metroclass.ViewModel
 
         private string _nextLocation = Lang.NoNextLocation;
         /// <summary>
-        /// The <NextLocation property name./>
+        /// Gets or sets the NextLocation property.
         /// </summary>
         public string NextLocation
         {
@@ -243,7 +243,7 @@ namespace Metroclass.ViewModel
 
         private string _nextDuration = "-:- - -:-";
         /// <summary>
-        /// The <NextDuration property name./>
+        /// Gets or sets the NextDuration property.
         /// </summary>
         public string NextDuration
         {
@@ -265,7 +265,7 @@ namespace Metroclass.ViewModel
 
         private string _classTotal = Lang.ClassTotal;
         /// <summary>
-        /// The <ClassesTotal property name./>
+        /// Gets or sets the ClassesTotal property.
         /// </summary>
         public string ClassesTotal
         {
@@ -287,7 +287,7 @@ namespace Metroclass.ViewModel
 
         private string _remainClasses = Lang.RemainClasses;
         /// <summary>
-        /// The <RemainClasses property name./>
+        /// Gets or sets the RemainClasses property.
         /// </summary>
         public string RemainClasses
         {
@@ -309,7 +309,7 @@ namespace Metroclass.ViewModel
 
         private string _currentweek = Lang.CurrentWeekOut;
         /// <summary>
-        /// The <CurrentWeek property name./>
+        /// Gets or sets the CurrentWeek property.
         /// </summary>
         public string CurrentWeek
         {
@@ -331,7 +331,7 @@ namespace Metroclass.ViewModel
 
         private string _remainweek = Lang.NoRemainWeek;
         /// <summary>
-        /// The <RemainWeek property name./>
+        /// Gets or sets the RemainWeek property.
         /// </summary>
         public string RemainWeek
         {
@@ -353,7 +353,7 @@ namespace Metroclass.ViewModel
 
         private ObservableCollection<Course> _todayClasses;
         /// <summary>
-        /// The <TodayClasses property name./>
+        /// Gets or sets the TodayClasses property.
         /// </summary>
         public ObservableCollection<Course> TodayClasses
         {
@@ -376,7 +376,7 @@ namespace Metroclass.ViewModel
 
         private ObservableCollection<Homework> _todayHomework;
         /// <summary>
-        /// The <TodayHomework property name./>
+        /// Gets or sets the TodayHomework property.
         /// </summary>
         public ObservableCollection<Homework> TodayHomework
         {

@@ -5,7 +5,7 @@ namespace Metroclass
     public partial class SettingsPage : PhoneApplicationPage
     {
         /// <summary>
-        /// The page's XAML defines only an empty layout grid.
+        /// Only builds the page. Its content and bindings come from the XAML.
         /// </summary>
         public SettingsPage()
         {

@@ -35,7 +35,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job01_LaunchOpensFirstRunPageUntilSetUp()
+        public void LaunchOpensFirstRunPageUntilSetUp()
         {
             Assert.IsType<FirstRunPage>(Page);
             Assert.NotNull(SterlingService.Current.Database);
@@ -46,7 +46,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job02_FirstRunSetupStoresSettingsSeedsAndOpensMainPage()
+        public void FirstRunSetupStoresSettingsSeedsAndOpensMainPage()
         {
             var vm = Locator.FirstRunVM;
             vm.LoadData();
@@ -69,7 +69,7 @@ namespace Metroclass.Tests
         }
 
         [TodayFact(10.5, 30)]
-        public void Job03_OverviewShowsWeekAndClasses()
+        public void OverviewShowsWeekAndClasses()
         {
             var start = DateTime.Today.AddDays(-14);
             var end = DateTime.Today.AddDays(60);
@@ -94,7 +94,7 @@ namespace Metroclass.Tests
         }
 
         [TodayFact(70, 70)]
-        public void Job04_TodaysListsAreOrdered()
+        public void TodaysListsAreOrdered()
         {
             AddCourse("Late", Today, 60, 70);
             AddCourse("Early", Today, -70, -60);
@@ -110,7 +110,7 @@ namespace Metroclass.Tests
         }
 
         [TodayFact(5, 5)]
-        public void Job05_MainAppBarOpensPages()
+        public void MainAppBarOpensPages()
         {
             var vm = Locator.MainVM;
             vm.LoadCMD.Execute(null);
@@ -139,7 +139,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job06_TappingMainPageItemsOpensDetails()
+        public void TappingMainPageItemsOpensDetails()
         {
             var course = AddCourse("Maths", Today, 0, 10);
             var homework = AddHomework("Essay", DateTime.Today);
@@ -156,7 +156,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job07_ClassDetailsShowsTheChosenClass()
+        public void ClassDetailsShowsTheChosenClass()
         {
             var start = DateTime.Today.AddHours(9);
             App.PublicCourse = new Course { Name = "Maths", Location = "Room 9", StartTime = start, EndTime = start.AddMinutes(45), Teacher = "Ann", Notes = "Bring a ruler" };
@@ -167,7 +167,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job08_AddClassForTheChosenDay()
+        public void AddClassForTheChosenDay()
         {
             AddCourse("Maths", 0, 0, 10);
             AddCourse("Maths", 1, 0, 10);
@@ -191,7 +191,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job09_EditClassKeepingItsTimes()
+        public void EditClassKeepingItsTimes()
         {
             var course = AddCourse("Maths", 0, 0, 10);
             Locator.ManageClassesVM.LoadCMD.Execute(null);
@@ -214,7 +214,7 @@ namespace Metroclass.Tests
         }
 
         [TodayFact(0, 30)]
-        public void Job10_ManageClassesRemovesCheckedAndClearsDay()
+        public void ManageClassesRemovesCheckedAndClearsDay()
         {
             var first = AddCourse("First", 0, 0, 10);
             AddCourse("Second", 0, 20, 30);
@@ -243,7 +243,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job11_AddAndEditHomeworkWithSuggestions()
+        public void AddAndEditHomeworkWithSuggestions()
         {
             AddCourse("Maths", 0, 0, 10);
             AddCourse("Maths", 1, 0, 10);
@@ -275,7 +275,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job12_HomeworkDetailsMarksDoneAndNotDone()
+        public void HomeworkDetailsMarksDoneAndNotDone()
         {
             var homework = AddHomework("Essay", DateTime.Today.AddDays(2));
             var changed = new System.Collections.Generic.List<string>();
@@ -300,7 +300,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job13_ManageHomeworkOfTheChosenDate()
+        public void ManageHomeworkOfTheChosenDate()
         {
             var first = AddHomework("First", DateTime.Today);
             AddHomework("Second", DateTime.Today);
@@ -328,7 +328,7 @@ namespace Metroclass.Tests
         }
 
         [TodayFact(0, 35)]
-        public void Job14_SettingsStoreTilesRateFeedbackAndReset()
+        public void SettingsStoreTilesRateFeedbackAndReset()
         {
             SettingsHelper.InitializeConfig();
             SettingsHelper.AddOrUpdateValue("MaxClassesNum", 7);
@@ -367,7 +367,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job15_TileCountsUnfinishedHomework()
+        public void TileCountsUnfinishedHomework()
         {
             SettingsHelper.AddOrUpdateValue("ShowHomeworkCount", true);
             var homework = AddHomework("Essay", DateTime.Today);
@@ -379,7 +379,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job16_LanguageSettingPicksTheStrings()
+        public void LanguageSettingPicksTheStrings()
         {
             var texts = typeof(Lang).GetProperties().Where(p => p.PropertyType == typeof(string)).ToList();
             SettingsHelper.AddOrUpdateValue("Language", 1);
@@ -394,7 +394,7 @@ namespace Metroclass.Tests
         }
 
         [Fact]
-        public void Job17_StorageSurvivesARestart()
+        public void StorageSurvivesARestart()
         {
             var course = AddCourse("Maths", 3, 0, 10);
             AddCourse("Art", 4, 0, 10).Delete();
